@@ -1,0 +1,16 @@
+using UnityEngine;
+using System.Runtime.CompilerServices;
+using Boo.Lang.Runtime;
+
+[System.Serializable]
+public class StructureData : MonoBehaviour {
+    public string structure_type;
+    
+    public void Awake() {
+        structure_type = "Starting Value";
+    }
+
+    public void SetStructure(string st) {
+        structure_type = st;
+    }
+}
