@@ -195,7 +195,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text)
 		{
 			Engine.Buttons.Add(text);
-			return Engine.click != null && text.StartsWith(Engine.click);
+			return !string.IsNullOrEmpty(Engine.click) && text.StartsWith(Engine.click);
 		}
 
 		public static bool Button(Rect position, GUIContent content) => Button(position, content.text);
