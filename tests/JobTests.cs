@@ -238,4 +238,13 @@ public class JobTests
 		Assert.Same(tsc.town, tsc.GetStructure("town"));
 		Assert.Null(tsc.GetTile("lava"));
 	}
+
+	[Fact]
+	public void LifeMeterLogsTheFoxsHealthAtStart()
+	{
+		string output = Play.Output(() => Play.World(7));
+		Assert.Contains("3/4", output.Split('\n'));
+		LifeMeter meter = GameObject.Find("LifeMeter").GetComponent<LifeMeter>();
+		Assert.Same(meter.h3, Play.Field<Boo.Lang.Hash>(meter, "meter_health")[3]);
+	}
 }

@@ -37,6 +37,8 @@ public class LifeMeter : MonoBehaviour {
     public void Start() {
         fox = GameObject.FindGameObjectWithTag("Player");
         fox_script = (Hero) fox.GetComponent("Hero");
+        health = fox_script.health;
+        health_max = fox_script.health_max;
         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(health, "/"), health_max));
         Boo.Lang.Hash bg_table = new Boo.Lang.Hash();
         bg_table.Add(1, bg1);
