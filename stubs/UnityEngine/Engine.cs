@@ -24,6 +24,8 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Scene => objects.Where(o => o.Live);
 
+		static List<T> SceneComponents<T>() => Scene.SelectMany(o => o.components).OfType<T>().ToList();
+
 		public static void RegisterLevel(string name, Action loader) => levels[name] = loader;
 
 		// Destroys every object, then runs the loader registered under that name.
@@ -41,7 +43,7 @@ namespace UnityEngine
 			Time.time += seconds;
 			keys = new HashSet<string>(pressed ?? Enumerable.Empty<string>());
 			click = clicked;
-			List<MonoBehaviour> behaviours = Scene.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+			List<MonoBehaviour> behaviours = SceneComponents<MonoBehaviour>();
 			foreach (MonoBehaviour b in behaviours)
 			{
 				if (!b.started)
@@ -51,7 +53,7 @@ namespace UnityEngine
 				}
 				Send(b, "Update");
 			}
-			foreach (Rigidbody2D body in Scene.SelectMany(o => o.components).OfType<Rigidbody2D>().ToList())
+			foreach (Rigidbody2D body in SceneComponents<Rigidbody2D>())
 				Move(body, seconds);
 			Boxes.Clear();
 			Buttons.Clear();
@@ -112,8 +114,7 @@ namespace UnityEngine
 		// then the boxes and the buttons that OnGUI drew.
 		public static string Draw(int left, int bottom, int right, int top)
 		{
-			List<SpriteRenderer> shown = Scene.SelectMany(o => o.components).OfType<SpriteRenderer>()
-				.Where(r => r.enabled && r.sprite != null).ToList();
+			List<SpriteRenderer> shown = SceneComponents<SpriteRenderer>().FindAll(r => r.enabled && r.sprite != null);
 			StringBuilder screen = new StringBuilder();
 			for (int y = top; y >= bottom; y--)
 			{

@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		GameObject parent => transform.parent?.gameObject;
 		internal override bool Gone => destroyed || parent != null && parent.Gone;
-		internal bool Live => !Gone && activeSelf && (parent == null || parent.Live);
+		internal bool Live => !destroyed && activeSelf && (parent == null || parent.Live);
 
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
