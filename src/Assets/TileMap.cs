@@ -124,28 +124,24 @@ public class TileMap:MonoBehaviour
 		}
 		Debug.Log(((string) (terrain_matrix[3,4])));
 		// Terrain spongifier
-		foreach ( int count_ in System.Linq.Enumerable.Range(0, 4) )
+		foreach ( int count  in System.Linq.Enumerable.Range(0, 4) )
 		{
-			int count = ((int) (count_));
-			foreach ( int jel  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
+			foreach ( int j  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 			{
-				int j = ((int) (jel));
-				foreach ( int iel  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
+				foreach ( int i  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 				{
-					int _i = ((int) (iel));
-					int i = _i;
 					System.Int32 dice = UnityEngine.Random.Range(0, 99);
 					if (dice < 20)
 					{
 						continue;
 					}
-					if (dice < 40 && _i > 0)
+					if (dice < 40 && i > 0)
 					{
 						terrain_matrix[j,i] = ((string) (terrain_matrix[j,(i - 1)]));
 					}
 					else
 					{
-						if (dice < 60 && _i < (WORLD_SIZE - 1))
+						if (dice < 60 && i < (WORLD_SIZE - 1))
 						{
 							terrain_matrix[j,i] = ((string) (terrain_matrix[j,(i + 1)]));
 						}
@@ -167,12 +163,10 @@ public class TileMap:MonoBehaviour
 				}
 			}
 		}
-		foreach ( int icy  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
+		foreach ( int i  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 		{
-			int i = ((int) (icy));
-			foreach ( int jel  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
+			foreach ( int j  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 			{
-				int j = ((int) (jel));
 				GameObject newTile = ((GameObject) (GameObject.Instantiate(Tile, new Vector3(((float) (((double) (i * this.TILE_SIZE)))), ((float) (((double) (j * this.TILE_SIZE)))), ((float) (1))), Quaternion.identity)));
 				SpriteRenderer spriteRend = ((SpriteRenderer) ((newTile.GetComponent("SpriteRenderer") as SpriteRenderer)));
 				System.Int32 roulette = UnityEngine.Random.Range(0, 99);
@@ -249,18 +243,15 @@ public class TileMap:MonoBehaviour
 					}
 				}
 				lands[i,j] = ((TileData) (data));
-				StructureData stru = ((StructureData) (((StructureData) (GameObject.Find("Structure").GetComponent<StructureData>()))));
-				structures[i,j] = ((StructureData) (stru));
+				structures[i,j] = GameObject.Find("Structure").GetComponent<StructureData>();
 			}
 		}
 		PlaceHeroAt(Fox_stats, new int[] {    6,    6});
 		PlaceStructure(new int[] {    7,    7}, "gate", "Gateless Gate");
-		foreach ( int i__ in System.Linq.Enumerable.Range(0, 3) )
+		foreach ( int i  in System.Linq.Enumerable.Range(0, 3) )
 		{
-			int i_ = ((int) (i__));
-			int[] mamb = new int[] {    (((int) (UnityEngine.Random.Range(0, WORLD_SIZE)))),    (((int) (UnityEngine.Random.Range(0, WORLD_SIZE))))};
-			int x = ((int) (mamb[0]));
-			int y = ((int) (mamb[1]));
+			int x = UnityEngine.Random.Range(0, WORLD_SIZE);
+			int y = UnityEngine.Random.Range(0, WORLD_SIZE);
 			PlaceStructure(new int[] {    x,    y}, "town", "Town");
 		}
 		next_input_time = ((float) (Time.time));
@@ -276,19 +267,16 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  PlaceStructure(object coords, object structure_type, object s_name)
 	{
-		object my = coords;
-		System.Collections.IEnumerator coord_iter = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(my).GetEnumerator();
+		System.Collections.IEnumerator coord_iter = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(coords).GetEnumerator();
 		object act_x = Boo.Lang.Runtime.RuntimeServices.MoveNext(coord_iter);
 		object act_y = Boo.Lang.Runtime.RuntimeServices.MoveNext(coord_iter);
-		TileData land = ((TileData) (lands[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(act_x), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(act_y)]));
-		TileData structured_land = ((TileData) (land));
+		TileData land = lands[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(act_x), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(act_y)];
 		object structure_name = structure_type;
 		if (!((structure_name is string)))
 		{
 			structure_name = Boo.Lang.Runtime.RuntimeServices.Coerce(structure_name, typeof(string));
 		}
-		structured_land.structure = ((string) (structure_name));
-		TileData named_land = ((TileData) (land));
+		land.structure = (string) structure_name;
 		object display_name = s_name;
 		if (!(Boo.Lang.Runtime.RuntimeServices.ToBool(s_name)))
 		{
@@ -298,31 +286,28 @@ public class TileMap:MonoBehaviour
 		{
 			display_name = Boo.Lang.Runtime.RuntimeServices.Coerce(display_name, typeof(string));
 		}
-		named_land.land_name = ((string) (display_name));
-		StructureData struc = ((StructureData) ((((StructureData) (((Component) (((Component) (land).transform.Find("Structure"))).GetComponent("StructureData") as StructureData))) as StructureData)));
-		StructureData typed_struc = ((StructureData) (struc));
+		land.land_name = (string) display_name;
+		StructureData struc = land.transform.Find("Structure").GetComponent("StructureData") as StructureData;
 		object type_name = structure_type;
 		if (!((type_name is string)))
 		{
 			type_name = Boo.Lang.Runtime.RuntimeServices.Coerce(type_name, typeof(string));
 		}
-		typed_struc.structure_type = ((string) (type_name));
-		StructureData set_struc = ((StructureData) (struc));
+		struc.structure_type = (string) type_name;
 		object set_type = structure_type;
 		if (!((set_type is string)))
 		{
 			set_type = Boo.Lang.Runtime.RuntimeServices.Coerce(set_type, typeof(string));
 		}
-		set_struc.SetStructure(((string) (set_type)));
-		SpriteRenderer spriteRend = ((SpriteRenderer) ((((SpriteRenderer) (((Component) ((Component) (struc)).GetComponent("SpriteRenderer"))) as SpriteRenderer))));
-		TilesetConstants constants = tsc;
+		struc.SetStructure((string) set_type);
+		SpriteRenderer spriteRend = struc.GetComponent("SpriteRenderer") as SpriteRenderer;
 		object sprite_type = structure_type;
 		if (!((sprite_type is string)))
 		{
 			sprite_type = Boo.Lang.Runtime.RuntimeServices.Coerce(sprite_type, typeof(string));
 		}
-		Sprite sprite = ((Sprite) (constants.GetStructure(((string) (sprite_type)))));
-		spriteRend.sprite = ((Sprite) (sprite));
+		Sprite sprite = tsc.GetStructure((string) sprite_type);
+		spriteRend.sprite = sprite;
 	}
 	
 	
@@ -334,13 +319,11 @@ public class TileMap:MonoBehaviour
 	public virtual int CountExistingLands()
 	{
 		int sum = ((int) (0));
-		foreach ( int yel  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
+		foreach ( int y  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 		{
-			int y = ((int) (yel));
 			foreach ( int x  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 			{
-				int _x = ((int) (x));
-				sum = ((int) (sum + (4 - lands[_x, y].harmony)));
+				sum = sum + (4 - lands[x, y].harmony);
 			}
 		}
 		return sum;
@@ -458,9 +441,8 @@ public class TileMap:MonoBehaviour
 		TileMap self_ = this;
 		int hero_x = ((int) (Fox_stats.coords[0]));
 		int hero_y = ((int) (Fox_stats.coords[1]));
-		foreach ( object entry in messages )
+		foreach ( object message in messages )
 		{
-			object message = entry;
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(message, "move_n"))
 			{
 				int[] target = self_.MoveCoords(new int[] {    hero_x,    hero_y}, 0, 1);
@@ -560,9 +542,8 @@ public class TileMap:MonoBehaviour
 												bool win_check = ((bool) (true));
 												foreach ( System.Int32[] corner in new System.Int32[][] { new System.Int32[] { 0, 0 }, new int[] { 0, (WORLD_SIZE - 1) }, new int[] { (WORLD_SIZE - 1), 0 }, new int[] { (WORLD_SIZE - 1), (WORLD_SIZE - 1) } } )
 												{
-													System.Int32[] cs = ((int[]) (corner));
-													System.Int32 x = ((int) (cs[0]));
-													System.Int32 y = ((int) (cs[1]));
+													System.Int32 x = corner[0];
+													System.Int32 y = corner[1];
 													if (lands[x,y].structure != "seal" || lands[x,y].harmony == 4)
 													{
 														win_check = ((bool) (false));
@@ -684,12 +665,10 @@ public class TileMap:MonoBehaviour
 																}
 																foreach ( int hx  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 																{
-																	int _hx = ((int) (hx));
-																	hero_x = ((int) (_hx));
+																	hero_x = hx;
 																	foreach ( int hy  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 																	{
-																		int _hy = ((int) (hy));
-																		hero_y = ((int) (_hy));
+																		hero_y = hy;
 																		TileData checkland = ((TileData) (lands[hero_x,hero_y]));
 																		// Check nearby structures for things like healing. Just towns for now
 																		if (checkland.harmony < 4)
@@ -748,18 +727,17 @@ public class TileMap:MonoBehaviour
 	{
 		int x = ((int) (coords[0]));
 		int y = ((int) (coords[1]));
-		List out1 = new List();
+		List adjacent = new List();
 		foreach ( System.Int32[] o  in new System.Int32[][] { new    int[] {    x - 1,    y}, new    int[] {    x + 1,    y}, new    int[] {    x,    y - 1}, new    int[] {    x,    y + 1}} )
 		{
-			System.Int32[] o_ = ((int[]) (o));
-			x = ((int) (o_[0]));
-			y = ((int) (o_[1]));
+			x = o[0];
+			y = o[1];
 			if (x > - 1 && y > - 1 && x < WORLD_SIZE && y < WORLD_SIZE)
 			{
-				((Boo.Lang.List<object>) (out1)).Add(((object) (new System.Int32[] {    (((int) (x))),    (((int) (y)))})));
+				adjacent.Add(new System.Int32[] {    x,    y});
 			}
 		}
-		return out1;
+		return adjacent;
 	}
 	
 	
@@ -774,8 +752,7 @@ public class TileMap:MonoBehaviour
 	public virtual void  PlaceAt(Creature c, int[] coords)
 	{
 		TileMap self_ = this;
-		Creature cre = ((Creature) (c.GetComponent<Creature>()));
-		cre.SetCoords(coords);
+		c.SetCoords(coords);
 		c.transform.position = ((Vector3) (self_.GetWorldCoords(coords)));
 	}
 	
@@ -833,7 +810,6 @@ public class TileMap:MonoBehaviour
 					List neighborhood = ((List) ((((List) (self_.GetAdjacentCoords(foe_stats.coords)))) as List));
 					foreach ( var  attempt  in    Boo.Lang.Builtins.range(8) )
 					{
-						var i = attempt;
 						object rando = neighborhood[UnityEngine.Random.Range(0, ((System.Collections.ICollection) (neighborhood)).Count)];
 						System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(rando).GetEnumerator();
 						x = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.MoveNext(pair));
