@@ -167,8 +167,8 @@ public class TileMap:MonoBehaviour
 		{
 			foreach ( int j  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 			{
-				GameObject newTile = ((GameObject) (GameObject.Instantiate(Tile, new Vector3(((float) (((double) (i * this.TILE_SIZE)))), ((float) (((double) (j * this.TILE_SIZE)))), ((float) (1))), Quaternion.identity)));
-				SpriteRenderer spriteRend = ((SpriteRenderer) ((newTile.GetComponent("SpriteRenderer") as SpriteRenderer)));
+				GameObject newTile = (GameObject) GameObject.Instantiate(Tile, new Vector3((float) (i * this.TILE_SIZE), (float) (j * this.TILE_SIZE), 1f), Quaternion.identity);
+				SpriteRenderer spriteRend = newTile.GetComponent("SpriteRenderer") as SpriteRenderer;
 				System.Int32 roulette = UnityEngine.Random.Range(0, 99);
 				string terrain;
 				if (((string) (terrain_matrix[i,j])) == "water")
@@ -318,7 +318,7 @@ public class TileMap:MonoBehaviour
 	
 	public virtual int CountExistingLands()
 	{
-		int sum = ((int) (0));
+		int sum = 0;
 		foreach ( int y  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
 		{
 			foreach ( int x  in System.Linq.Enumerable.Range(0, WORLD_SIZE) )
@@ -335,7 +335,7 @@ public class TileMap:MonoBehaviour
 		TileMap self_ = this;
 		if (state_paused)
 		{
-			if (Input.GetKeyDown(((KeyCode) (KeyCode.Pause))))
+			if (Input.GetKeyDown(KeyCode.Pause))
 			{
 				messages.Add("unpause");
 			}
@@ -366,7 +366,7 @@ public class TileMap:MonoBehaviour
 						}
 						else
 						{
-							if (Input.GetKeyDown(((KeyCode) (KeyCode.Pause))))
+							if (Input.GetKeyDown(KeyCode.Pause))
 							{
 								messages.Add("pause");
 							}
@@ -420,10 +420,10 @@ public class TileMap:MonoBehaviour
 	
 	public virtual int[] MoveCoords(int[] coords, System.Int32 dx, System.Int32 dy)
 	{
-		int x = ((int) (coords[0]));
-		int y = ((int) (coords[1]));
-		x = ((int) (x + dx));
-		y = ((int) (y + dy));
+		int x = coords[0];
+		int y = coords[1];
+		x = x + dx;
+		y = y + dy;
 		return new int[] {    x,    y};
 	}
 	
@@ -432,7 +432,7 @@ public class TileMap:MonoBehaviour
 	{
 		int x = ((int) (tile_coords[0]));
 		int y = ((int) (tile_coords[1]));
-		return new Vector3(((float) (((double) (x * this.TILE_SIZE)))), ((float) (((double) (y * this.TILE_SIZE)))), ((float) (this.FOX_DRAW_Z)));
+		return new Vector3((float) (x * this.TILE_SIZE), (float) (y * this.TILE_SIZE), (float) this.FOX_DRAW_Z);
 	}
 	
 	
@@ -507,7 +507,7 @@ public class TileMap:MonoBehaviour
 										GameObject[] foes = ((GameObject[]) (GameObject.FindGameObjectsWithTag("Foe")));
 										foreach ( var  foe_object  in    foes )
 										{
-											Creature foe_stats = ((Creature) (((Creature) (foe_object.GetComponent("Creature") as Creature))));
+											Creature foe_stats = foe_object.GetComponent("Creature") as Creature;
 											foe_stats.Die(false);
 										}
 									}
@@ -528,9 +528,9 @@ public class TileMap:MonoBehaviour
 												{
 													Debug.Log("IWW cast at a corner.");
 													Fox_stats.dreams = ((int) (Fox_stats.dreams - cost));
-													GameObject land_object = ((GameObject) (((Component) (land_data)).gameObject));
+													GameObject land_object = land_data.gameObject;
 													UnityEngine.Object.Instantiate(fx_seal, land_object.transform.position + new Vector3(0f, 0f, -0.5f), land_object.transform.rotation);
-													land_data.structure = ((string) ("seal"));
+													land_data.structure = "seal";
 													ENEMY_SPAWN_CHANCE = ((int) (ENEMY_SPAWN_CHANCE + 3));
 													continue;
 												}
@@ -539,14 +539,14 @@ public class TileMap:MonoBehaviour
 											{
 												Debug.Log("IWW was cast at the gate.");
 												Fox_stats.dreams = ((int) (Fox_stats.dreams - cost));
-												bool win_check = ((bool) (true));
+												bool win_check = true;
 												foreach ( System.Int32[] corner in new System.Int32[][] { new System.Int32[] { 0, 0 }, new int[] { 0, (WORLD_SIZE - 1) }, new int[] { (WORLD_SIZE - 1), 0 }, new int[] { (WORLD_SIZE - 1), (WORLD_SIZE - 1) } } )
 												{
 													System.Int32 x = corner[0];
 													System.Int32 y = corner[1];
 													if (lands[x,y].structure != "seal" || lands[x,y].harmony == 4)
 													{
-														win_check = ((bool) (false));
+														win_check = false;
 													}
 												}
 												if (win_check)
@@ -580,7 +580,7 @@ public class TileMap:MonoBehaviour
 													{
 														state_paused = true;
 														which_pause_state = "regular pause";
-														((Component) (this)).gameObject.audio.Stop();
+														gameObject.audio.Stop();
 													}
 												}
 												else
@@ -591,7 +591,7 @@ public class TileMap:MonoBehaviour
 														{
 															state_paused = false;
 															which_pause_state = "regular pause";
-															((Component) (this)).gameObject.audio.Play();
+															gameObject.audio.Play();
 														}
 													}
 													else
@@ -616,7 +616,7 @@ public class TileMap:MonoBehaviour
 																if (stat && lands[hero_x, hero_y].harmony == 0)
 																{
 																	// When a tile is healed to 0, all fully harmed nearby tiles heal one harm.
-																	List neigh = ((List) ((((List) (self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y})))) as List));
+																	List neigh = self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y});
 																	foreach ( object n  in    neigh )
 																	{
 																		System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(n).GetEnumerator();
@@ -626,7 +626,7 @@ public class TileMap:MonoBehaviour
 																		if (newland.harmony == 4)
 																		{
 																			newland.ChangeHarmony(- 1);
-																			GameObject land_object = ((GameObject) (((Component) (newland)).gameObject));
+																			GameObject land_object = newland.gameObject;
 																			UnityEngine.Object.Instantiate(fx_good, land_object.transform.position + new Vector3(0f, 0f, -0.5f), land_object.transform.rotation);
 																		}
 																	}
@@ -634,8 +634,8 @@ public class TileMap:MonoBehaviour
 																GameObject[] foes = ((GameObject[]) (GameObject.FindGameObjectsWithTag("Foe")));
 																foreach ( var  foe_object  in    foes )
 																{
-																	Creature foe_stats = ((Creature) ((((Creature) (foe_object.GetComponent("Creature") as Creature))) as Creature));
-																	if (! ((bool) ((UnityEngine.Object) (foe_stats))))
+																	Creature foe_stats = foe_object.GetComponent("Creature") as Creature;
+																	if (!foe_stats)
 																	{
 																		Debug.Log("Foe_stats doesn't seem to exist.");
 																	}
@@ -673,7 +673,7 @@ public class TileMap:MonoBehaviour
 																		// Check nearby structures for things like healing. Just towns for now
 																		if (checkland.harmony < 4)
 																		{
-																			StructureData nearstru = ((StructureData) ((((StructureData) (((Component) (((Component) (checkland).transform.Find("Structure"))).GetComponent("StructureData") as StructureData))) as StructureData)));
+																			StructureData nearstru = checkland.transform.Find("Structure").GetComponent("StructureData") as StructureData;
 																			string stru_type = ((string) (nearstru.structure_type));
 																			if (stru_type == string.Empty)
 																			{
@@ -682,7 +682,7 @@ public class TileMap:MonoBehaviour
 																			{
 																				if (stru_type == "town")
 																				{
-																					List neigh = ((List) ((((List) (self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y})))) as List));
+																					List neigh = self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y});
 																					foreach ( object n  in    neigh )
 																					{
 																						System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(n).GetEnumerator();
@@ -745,7 +745,7 @@ public class TileMap:MonoBehaviour
 	{
 		TileMap self_ = this;
 		c.SetCoords(coords);
-		c.transform.position = ((Vector3) (self_.GetWorldCoords(coords)));
+		c.transform.position = self_.GetWorldCoords(coords);
 	}
 	
 	
@@ -753,7 +753,7 @@ public class TileMap:MonoBehaviour
 	{
 		TileMap self_ = this;
 		c.SetCoords(coords);
-		c.transform.position = ((Vector3) (self_.GetWorldCoords(coords)));
+		c.transform.position = self_.GetWorldCoords(coords);
 	}
 	
 	
@@ -761,8 +761,8 @@ public class TileMap:MonoBehaviour
 	{
 		if (((GameObject[]) (GameObject.FindGameObjectsWithTag("Foe"))).Length < this.MAX_ENEMIES_AT_ONCE)
 		{
-			System.Int32 attempts = ((int) (20));
-			bool found = ((bool) (false));
+			System.Int32 attempts = 20;
+			bool found = false;
 			int x = default(int);
 			int y = default(int);
 			while (attempts > 0 && ! found)
@@ -778,12 +778,12 @@ public class TileMap:MonoBehaviour
 					attempts--;
 				}
 			}
-			GameObject teng = ((GameObject) (((GameObject) (GameObject.Instantiate(this.Creature, new Vector3(((float) (((double) (x * this.TILE_SIZE)))), ((float) (((double) (y * this.TILE_SIZE)))), ((float) (1))), Quaternion.identity)))));
-			SpriteRenderer spriteRend = ((SpriteRenderer) (((SpriteRenderer) (teng.GetComponent("SpriteRenderer") as SpriteRenderer))));
+			GameObject teng = (GameObject) GameObject.Instantiate(this.Creature, new Vector3((float) (x * this.TILE_SIZE), (float) (y * this.TILE_SIZE), 1f), Quaternion.identity);
+			SpriteRenderer spriteRend = teng.GetComponent("SpriteRenderer") as SpriteRenderer;
 			spriteRend.sprite = ((Sprite) (this.gate));
-			teng.name = ((string) ("Tengu"));
-			Creature foe_stats = ((Creature) (((Creature) (teng.GetComponent("Creature") as Creature))));
-			foe_stats.coords = ((int[]) (new int[] {    (((int) (x))),    (((int) (y)))}));
+			teng.name = "Tengu";
+			Creature foe_stats = teng.GetComponent("Creature") as Creature;
+			foe_stats.coords = new int[] {    x,    y};
 			foe_stats.animator.SetInteger("direction", 3);
 		}
 	}
@@ -792,7 +792,7 @@ public class TileMap:MonoBehaviour
 	public virtual void  FoeAct(UnityEngine.GameObject foe)
 	{
 		TileMap self_ = this;
-		Creature foe_stats = ((Creature) (((Creature) (foe.GetComponent("Creature") as Creature))));
+		Creature foe_stats = foe.GetComponent("Creature") as Creature;
 		int x = ((int) (foe_stats.coords[0]));
 		int y = ((int) (foe_stats.coords[1]));
 		TileData land = ((TileData) (lands[x,y]));
@@ -802,22 +802,22 @@ public class TileMap:MonoBehaviour
 			if (land.harmony == 4)
 			{
 				// Create many sparks
-				GameObject land_object = ((GameObject) (((Component) (land)).gameObject));
+				GameObject land_object = land.gameObject;
 				UnityEngine.Object.Instantiate(fx_evil, land_object.transform.position + new Vector3(0f, 0f, -0.5f), land_object.transform.rotation);
 				//Move to a random open tile nearby
 				if (UnityEngine.Random.Range(0, 99) < 70)
 				{
-					List neighborhood = ((List) ((((List) (self_.GetAdjacentCoords(foe_stats.coords)))) as List));
+					List neighborhood = self_.GetAdjacentCoords(foe_stats.coords);
 					foreach ( var  attempt  in    Boo.Lang.Builtins.range(8) )
 					{
-						object rando = neighborhood[UnityEngine.Random.Range(0, ((System.Collections.ICollection) (neighborhood)).Count)];
+						object rando = neighborhood[UnityEngine.Random.Range(0, neighborhood.Count)];
 						System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(rando).GetEnumerator();
 						x = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.MoveNext(pair));
 						y = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.MoveNext(pair));
 						TileData target_land = ((TileData) (lands[x,y]));
 						if (target_land.harmony < 4)
 						{
-							self_.PlaceAt(foe_stats, new int[] {    (((int) (x))),    (((int) (y)))});
+							self_.PlaceAt(foe_stats, new int[] {    x,    y});
 							//Only move once
 							return;
 						}
@@ -831,24 +831,24 @@ public class TileMap:MonoBehaviour
 	
 	public virtual bool CheckMove(int[] coords)
 	{
-		int x = ((int) (coords[0]));
-		int y = ((int) (coords[1]));
-		bool result = ((bool) (x > - 1));
+		int x = coords[0];
+		int y = coords[1];
+		bool result = x > - 1;
 		if (x > - 1)
 		{
-			result = ((bool) (y > - 1));
+			result = y > - 1;
 		}
 		if (result)
 		{
-			result = ((bool) (x < WORLD_SIZE));
+			result = x < WORLD_SIZE;
 		}
 		if (result)
 		{
-			result = ((bool) (y < WORLD_SIZE));
+			result = y < WORLD_SIZE;
 		}
 		if (result)
 		{
-			result = ((bool) (lands[x,y].harmony < 4));
+			result = lands[x,y].harmony < 4;
 		}
 		return result;
 	}

@@ -54,7 +54,7 @@ public class Creature : MonoBehaviour {
         if (slain_by_hero) {
             hero.ChangeDreams(dreams);
         }
-        GameObject.Destroy((GameObject) gameObject);
+        GameObject.Destroy(gameObject);
     }
 
     public int[] GetHealth() {

@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 public class Die : MonoBehaviour {
 	
     public void Start() {
-        GameObject.Destroy((GameObject) gameObject, 3f);
+        GameObject.Destroy(gameObject, 3f);
     }
 	
 	

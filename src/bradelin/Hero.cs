@@ -57,26 +57,26 @@ public class Hero : MonoBehaviour {
         int direction = animator.GetInteger("direction");
         Vector2 shot_force = new Vector2();
         if (direction == 0) {
-            shot_force = new Vector2((float) shooting_force, 0f);
+            shot_force = new Vector2(shooting_force, 0f);
         }
         else {
             if (direction == 1) {
-                shot_force = new Vector2(0f, (float) shooting_force);
+                shot_force = new Vector2(0f, shooting_force);
             }
         }
         if (direction == 2) {
-            shot_force = new Vector2((float) checked(0 - shooting_force), 0f);
+            shot_force = new Vector2(-shooting_force, 0f);
         }
         else {
             if (direction == 3) {
-                shot_force = new Vector2(0f, (float) checked(0 - shooting_force));
+                shot_force = new Vector2(0f, -shooting_force);
             }
         }
         GameObject fireball = (GameObject) GameObject.Instantiate(fx_fireball, transform.position, transform.rotation);
         fireball.rigidbody2D.AddForce(shot_force);
     }
     public void Die() {
-        GameObject.Destroy((GameObject) gameObject);
+        GameObject.Destroy(gameObject);
     }
 	
 	public void Update() {}

@@ -19,7 +19,7 @@ public class SpellHit : MonoBehaviour {
             Creature script = other.gameObject.GetComponent("Creature") as Creature;
             script.ChangeHealth(-3, true);
 
-            GameObject.Destroy((GameObject) gameObject);
+            GameObject.Destroy(gameObject);
         }
     }
 }
