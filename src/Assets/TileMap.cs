@@ -332,7 +332,6 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  Update()
 	{
-		TileMap self_ = this;
 		if (state_paused)
 		{
 			if (Input.GetKeyDown(KeyCode.Pause))
@@ -414,7 +413,7 @@ public class TileMap:MonoBehaviour
 				messages.Add("enemy turn");
 			}
 		}
-		self_.HandleMessages();
+		HandleMessages();
 	}
 	
 	
@@ -438,17 +437,16 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  HandleMessages()
 	{
-		TileMap self_ = this;
 		int hero_x = ((int) (Fox_stats.coords[0]));
 		int hero_y = ((int) (Fox_stats.coords[1]));
 		foreach ( object message in messages )
 		{
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(message, "move_n"))
 			{
-				int[] target = self_.MoveCoords(new int[] {    hero_x,    hero_y}, 0, 1);
-				if (self_.CheckMove(target))
+				int[] target = MoveCoords(new int[] {    hero_x,    hero_y}, 0, 1);
+				if (CheckMove(target))
 				{
-					self_.PlaceHeroAt(Fox_stats, target);
+					PlaceHeroAt(Fox_stats, target);
 					Fox_stats.animator.SetInteger("direction", 1);
 				}
 			}
@@ -456,10 +454,10 @@ public class TileMap:MonoBehaviour
 			{
 				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(message, "move_s"))
 				{
-					int[] target = self_.MoveCoords(new int[] {    hero_x,    hero_y}, 0, -1);
-					if (self_.CheckMove(target))
+					int[] target = MoveCoords(new int[] {    hero_x,    hero_y}, 0, -1);
+					if (CheckMove(target))
 					{
-						self_.PlaceHeroAt(Fox_stats, target);
+						PlaceHeroAt(Fox_stats, target);
 						Fox_stats.animator.SetInteger("direction", 3);
 					}
 				}
@@ -467,10 +465,10 @@ public class TileMap:MonoBehaviour
 				{
 					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(message, "move_e"))
 					{
-						int[] target = self_.MoveCoords(new int[] {    hero_x,    hero_y}, 1, 0);
-						if (self_.CheckMove(target))
+						int[] target = MoveCoords(new int[] {    hero_x,    hero_y}, 1, 0);
+						if (CheckMove(target))
 						{
-							self_.PlaceHeroAt(Fox_stats, target);
+							PlaceHeroAt(Fox_stats, target);
 							Fox_stats.animator.SetInteger("direction", 0);
 						}
 					}
@@ -478,10 +476,10 @@ public class TileMap:MonoBehaviour
 					{
 						if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(message, "move_w"))
 						{
-							int[] target = self_.MoveCoords(new int[] {    hero_x,    hero_y}, -1, 0);
-							if (self_.CheckMove(target))
+							int[] target = MoveCoords(new int[] {    hero_x,    hero_y}, -1, 0);
+							if (CheckMove(target))
 							{
-								self_.PlaceHeroAt(Fox_stats, target);
+								PlaceHeroAt(Fox_stats, target);
 								Fox_stats.animator.SetInteger("direction", 2);
 							}
 						}
@@ -601,11 +599,11 @@ public class TileMap:MonoBehaviour
 															GameObject[] foes = ((GameObject[]) (GameObject.FindGameObjectsWithTag("Foe")));
 															foreach ( var  foe  in    foes )
 															{
-																self_.FoeAct(foe);
+																FoeAct(foe);
 															}
 															if (UnityEngine.Random.Range(0, 99) < ENEMY_SPAWN_CHANCE)
 															{
-																self_.SpawnEnemy();
+																SpawnEnemy();
 															}
 														}
 														else
@@ -616,7 +614,7 @@ public class TileMap:MonoBehaviour
 																if (stat && lands[hero_x, hero_y].harmony == 0)
 																{
 																	// When a tile is healed to 0, all fully harmed nearby tiles heal one harm.
-																	List neigh = self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y});
+																	List neigh = GetAdjacentCoords(new int[] {    hero_x,    hero_y});
 																	foreach ( object n  in    neigh )
 																	{
 																		System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(n).GetEnumerator();
@@ -682,7 +680,7 @@ public class TileMap:MonoBehaviour
 																			{
 																				if (stru_type == "town")
 																				{
-																					List neigh = self_.GetAdjacentCoords(new int[] {    hero_x,    hero_y});
+																					List neigh = GetAdjacentCoords(new int[] {    hero_x,    hero_y});
 																					foreach ( object n  in    neigh )
 																					{
 																						System.Collections.IEnumerator pair = Boo.Lang.Runtime.RuntimeServices.GetEnumerable(n).GetEnumerator();
@@ -704,7 +702,7 @@ public class TileMap:MonoBehaviour
 																	}
 																}
 																//Could be more efficient, by awarding points as the fox walks to different cells, but it'd be harder to program. Instead, walking- and town-healing will change harm, and then after those are done, iterate over all cells to see how many are healthy.
-																Fox_stats.score = ((int) (self_.CountExistingLands()));
+																Fox_stats.score = CountExistingLands();
 															}
 														}
 													}
@@ -743,17 +741,15 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  PlaceHeroAt(Hero c, int[] coords)
 	{
-		TileMap self_ = this;
 		c.SetCoords(coords);
-		c.transform.position = self_.GetWorldCoords(coords);
+		c.transform.position = GetWorldCoords(coords);
 	}
 	
 	
 	public virtual void  PlaceAt(Creature c, int[] coords)
 	{
-		TileMap self_ = this;
 		c.SetCoords(coords);
-		c.transform.position = self_.GetWorldCoords(coords);
+		c.transform.position = GetWorldCoords(coords);
 	}
 	
 	
@@ -791,7 +787,6 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  FoeAct(UnityEngine.GameObject foe)
 	{
-		TileMap self_ = this;
 		Creature foe_stats = foe.GetComponent("Creature") as Creature;
 		int x = ((int) (foe_stats.coords[0]));
 		int y = ((int) (foe_stats.coords[1]));
@@ -807,7 +802,7 @@ public class TileMap:MonoBehaviour
 				//Move to a random open tile nearby
 				if (UnityEngine.Random.Range(0, 99) < 70)
 				{
-					List neighborhood = self_.GetAdjacentCoords(foe_stats.coords);
+					List neighborhood = GetAdjacentCoords(foe_stats.coords);
 					foreach ( var  attempt  in    Boo.Lang.Builtins.range(8) )
 					{
 						object rando = neighborhood[UnityEngine.Random.Range(0, neighborhood.Count)];
@@ -817,7 +812,7 @@ public class TileMap:MonoBehaviour
 						TileData target_land = ((TileData) (lands[x,y]));
 						if (target_land.harmony < 4)
 						{
-							self_.PlaceAt(foe_stats, new int[] {    x,    y});
+							PlaceAt(foe_stats, new int[] {    x,    y});
 							//Only move once
 							return;
 						}
@@ -864,7 +859,6 @@ public class TileMap:MonoBehaviour
 	
 	public virtual void  OnGUI()
 	{
-		TileMap self_ = this;
 		GUI.skin = ((GUISkin) (tsc.skin));
 		// Fox's last-standing tile
 		int cx = ((int) (Fox_stats.coords[0]));
